@@ -45,12 +45,12 @@ public class GuiInputController : MonoBehaviour {
         if (backgroundMusicOn)
         {
             backgroundMusicButton.GetComponentInChildren<Text>().text = "ON";
-            storyController.PauseBackgroundMusic();
+            storyController.PlayBackgroundMusic();
         }
         else
         {
             backgroundMusicButton.GetComponentInChildren<Text>().text = "OFF";
-            storyController.PlayBackgroundMusic();
+            storyController.PauseBackgroundMusic();
         }
         storyController.backgroundMusicOn = backgroundMusicOn;
 
