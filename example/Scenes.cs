@@ -76,32 +76,18 @@ public static class Scenes
         story.cafeTable = MakeImage("cafeTable", canvas, "table");
         story.restaurantTable = MakeImage("restaurantTable", canvas, "table");
 
-        story.listenerController1 = MakeListener("1", "left", canvas);
-        story.listenerObject1 = story.listenerController1.listener.gameObject;
-        story.characterCanvas1 = story.listenerController1.gameObject.GetComponent<CanvasGroup>();
-        story.listenerController2 = MakeListener("2", "center", canvas);
-        story.listenerObject2 = story.listenerController2.listener.gameObject;
-        story.characterCanvas2 = story.listenerController2.gameObject.GetComponent<CanvasGroup>();
-        story.listenerController3 = MakeListener("3", "right", canvas);
-        story.listenerObject3 = story.listenerController3.listener.gameObject;
-        story.characterCanvas3 = story.listenerController3.gameObject.GetComponent<CanvasGroup>();
+        story.listenerController1 = MakeListener("1", "left", canvas, out story.listenerObject1, out story.characterCanvas1);
+        story.listenerController2 = MakeListener("2", "center", canvas, out story.listenerObject2, out story.characterCanvas2);
+        story.listenerController3 = MakeListener("3", "right", canvas, out story.listenerObject3, out story.characterCanvas3);
 
         story.dialoguePanel = MakeImage("dialoguePanel", canvas, "panel");
         story.characterNameText = Make<Text>("characterNameText", story.dialoguePanel);
         story.storyText = Make<Text>("storyText", story.dialoguePanel);
 
-        gui.option1Button = Make<Button>("option1Button", canvas);
-        story.option1Button = gui.option1Button.gameObject;
-        story.option1 = Make<Text>("option1", story.option1Button);
-        gui.option2Button = Make<Button>("option2Button", canvas);
-        story.option2Button = gui.option2Button.gameObject;
-        story.option2 = Make<Text>("option2", story.option2Button);
-        gui.option3Button = Make<Button>("option3Button", canvas);
-        story.option3Button = gui.option3Button.gameObject;
-        story.option3 = Make<Text>("option3", story.option3Button);
-        gui.option4Button = Make<Button>("option4Button", canvas);
-        story.option4Button = gui.option4Button.gameObject;
-        story.option4 = Make<Text>("option4", story.option4Button);
+        gui.option1Button = MakeOption("1", canvas, out story.option1Button, out story.option1);
+        gui.option2Button = MakeOption("2", canvas, out story.option2Button, out story.option2);
+        gui.option3Button = MakeOption("3", canvas, out story.option3Button, out story.option3);
+        gui.option4Button = MakeOption("4", canvas, out story.option4Button, out story.option4);
 
         gui.optionsButton = Make<Button>("optionsButton", canvas);
         gui.optionsButtonController = gui.optionsButton.gameObject.AddComponent<ButtonSoundController>();
@@ -130,14 +116,24 @@ public static class Scenes
     }
 
     // A listener sits on an always-active holder with its CanvasGroup; the picture that StoryController hides is its child.
-    private static ListenerController MakeListener(string number, string position, GameObject parent)
+    private static ListenerController MakeListener(string number, string position, GameObject parent, out GameObject listenerObject, out CanvasGroup characterCanvas)
     {
         ListenerController listener = Make<ListenerController>("listenerController" + number, parent);
-        listener.gameObject.AddComponent<CanvasGroup>();
+        characterCanvas = listener.gameObject.AddComponent<CanvasGroup>();
         listener.position = position;
         listener.listenerSprites = Sprites("listenerSprites", 27);
         listener.listener = Make<Image>("listenerObject" + number, listener.gameObject);
+        listenerObject = listener.listener.gameObject;
         return listener;
+    }
+
+    // An option is one object holding the Button, with its Text as child.
+    private static Button MakeOption(string number, GameObject parent, out GameObject optionButton, out Text option)
+    {
+        Button button = Make<Button>("option" + number + "Button", parent);
+        optionButton = button.gameObject;
+        option = Make<Text>("option" + number, optionButton);
+        return button;
     }
 
     private static T Make<T>(string name, GameObject parent) where T : Component, new()

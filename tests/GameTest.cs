@@ -72,7 +72,7 @@ public abstract class GameTest : IDisposable
 
     protected static string Shown(string name)
     {
-        return Scenes.Find(name).components[0].GetComponentInChildren<Text>().text;
+        return Scenes.Find(name).GetComponentInChildren<Text>().text;
     }
 
     protected static string Picture(string name)

@@ -81,6 +81,19 @@ namespace UnityEngine
             }
             return default(T);
         }
+
+        public T GetComponentInChildren<T>()
+        {
+            T found = GetComponent<T>();
+            foreach (GameObject child in children)
+            {
+                if (found == null)
+                {
+                    found = child.GetComponentInChildren<T>();
+                }
+            }
+            return found;
+        }
     }
 
     public class Component : Object
@@ -94,20 +107,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>()
         {
-            return InChildren<T>(gameObject);
-        }
-
-        private static T InChildren<T>(GameObject obj)
-        {
-            T found = obj.GetComponent<T>();
-            foreach (GameObject child in obj.children)
-            {
-                if (found == null)
-                {
-                    found = InChildren<T>(child);
-                }
-            }
-            return found;
+            return gameObject.GetComponentInChildren<T>();
         }
     }
 

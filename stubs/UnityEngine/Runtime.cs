@@ -27,8 +27,7 @@ namespace UnityEngine
         }
 
         // One frame: Start for behaviours not yet started, Update, coroutines started before this frame,
-        // then a scene asked for loads.
-        // A tap is a frame with one touch, which Unity also reports as Fire1.
+        // then a scene asked for loads. A tap is a frame with one touch, which Unity also reports as Fire1.
         public static void Frame(bool tap = false)
         {
             Coroutine[] waiting = coroutines.ToArray();
