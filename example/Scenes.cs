@@ -180,10 +180,10 @@ public static class Scenes
         return true;
     }
 
-    // A touch of the screen, then the rest of a second.
-    public static void Tap()
+    // A touch of the screen, or a mouse click on it, then the rest of a second.
+    public static void Tap(bool mouse = false)
     {
-        Runtime.Frame(true);
+        Runtime.Frame(!mouse, mouse);
         for (int frame = 1; frame < FramesPerCommand; frame++)
         {
             Runtime.Frame();

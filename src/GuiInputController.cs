@@ -136,7 +136,7 @@ public class GuiInputController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-        if (Input.touches.Length > 0)
+        if (Input.touches.Length > 0 || Input.GetButtonDown("Fire1"))
         {
             if ((Input.GetButtonDown("Fire1") || Input.GetTouch(0).Equals(TouchPhase.Ended))  && (!optionsButtonController.getMouseOver()))
             {

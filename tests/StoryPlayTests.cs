@@ -29,6 +29,9 @@ public class StoryPlayTests : GameTest
         Scenes.Tap();
         Assert.Equal("I was gaming.", Shown("storyText"));
         Assert.Equal("CHARLIE", Shown("characterNameText"));
+
+        Scenes.Tap(mouse: true);
+        Assert.Equal("Carol turns sixteen on Friday.", Shown("storyText"));
     }
 
     [Fact]

@@ -27,13 +27,14 @@ namespace UnityEngine
         }
 
         // One frame: Start for behaviours not yet started, Update, coroutines started before this frame,
-        // then a scene asked for loads. A tap is a frame with one touch, which Unity also reports as Fire1.
-        public static void Frame(bool tap = false)
+        // then a scene asked for loads. A tap is a frame with one touch, which Unity also reports as Fire1;
+        // a mouse click is Fire1 with no touch.
+        public static void Frame(bool tap = false, bool click = false)
         {
             Coroutine[] waiting = coroutines.ToArray();
             AwakeNew();
             Input.touches = tap ? new[] { new Touch { phase = TouchPhase.Began } } : new Touch[0];
-            Input.fire1Down = tap;
+            Input.fire1Down = tap || click;
             foreach (MonoBehaviour behaviour in behaviours.ToArray())
             {
                 if (!behaviour.started && !behaviour.destroyed && behaviour.gameObject.activeInHierarchy)
