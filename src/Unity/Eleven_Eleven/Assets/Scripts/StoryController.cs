@@ -41,7 +41,7 @@ public class StoryController : MonoBehaviour
 	private string storyNodeID = "episode1_intro";
 	private string dialogueNodeID = "parent";
 	private int actualTextLineID = -1;
-	private string goatText = string.Empty;
+	private string currentLineText = string.Empty;
 	private bool endOfGame = false;
 	private bool updateGameCanvas = true;
 	private bool lineAlreadyPlayed = false;
@@ -749,7 +749,7 @@ public class StoryController : MonoBehaviour
 			if (textIsPlayingAnimation) 
 			{
 				
-				storyText.text = goatText;
+				storyText.text = currentLineText;
 
 				StopAllCoroutines ();
 				speakingSound.Stop ();
@@ -769,12 +769,12 @@ public class StoryController : MonoBehaviour
 					{
 						actualTextLineID++;
 					}
-					if (!dialogueTextLines [actualTextLineID].Equals (goatText)) 
+					if (!dialogueTextLines [actualTextLineID].Equals (currentLineText)) 
 					{
 						StartCoroutine (AnimateText ());
 						textIsPlayingAnimation = true;
 					}
-					goatText = dialogueTextLines [actualTextLineID];
+					currentLineText = dialogueTextLines [actualTextLineID];
 					#endregion
 
 					speakingSound.pitch = 1.2f;
@@ -1020,10 +1020,10 @@ public class StoryController : MonoBehaviour
 		{
 			speakingSound.Play ();
 		}
-		for(int i=0; i<(goatText.Length+1);i++)
+		for(int i=0; i<(currentLineText.Length+1);i++)
 		{
-			//Plays until it equals our goatText's length in Characters + 1
-			storyText.text = goatText.Substring(0, i);
+			//Plays until it equals our currentLineText's length in Characters + 1
+			storyText.text = currentLineText.Substring(0, i);
 
 			yield return new WaitForSeconds (currentTextVelocity);
 
