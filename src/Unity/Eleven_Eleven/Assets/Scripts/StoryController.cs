@@ -497,7 +497,6 @@ public class StoryController : MonoBehaviour
 		lineCharacters = new string[dialogueLines.Length];
 		lineMoods = new string[dialogueLines.Length];
 		dialogueTextLines = new string[dialogueLines.Length];
-		dialogueTextLines = new string[dialogueLines.Length];
 
 		#region Maps a dialogueLines array to a characterLines and moodLines array, for retrieval at a later date.
 		for(int dln=0;dln<dialogueLines.Length;dln++)
