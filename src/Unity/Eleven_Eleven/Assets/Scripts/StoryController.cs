@@ -518,25 +518,25 @@ public class StoryController : MonoBehaviour
 
 				}
 				
-				string[] sex1 = split[1].Split ("/"[0]);
-				string[] sex2 = split[1].Split("@"[0]);
-				if(sex1.Length > 1)
+				string[] playerSexSplit = split[1].Split ("/"[0]);
+				string[] partnerSexSplit = split[1].Split("@"[0]);
+				if(playerSexSplit.Length > 1)
 				{
 					if(GameState.playerSex.Equals(GameState.sex.female))
 					{
-						dialogueTextLines [dln] = CleanTextLine(sex1[0]);
+						dialogueTextLines [dln] = CleanTextLine(playerSexSplit[0]);
 					}else
 					{
-						dialogueTextLines [dln] = CleanTextLine(sex1[1]);
+						dialogueTextLines [dln] = CleanTextLine(playerSexSplit[1]);
 					}
-				}else if(sex2.Length > 1)
+				}else if(partnerSexSplit.Length > 1)
 				{
 					if(GameState.partnerSex.Equals(GameState.sex.female))
 					{
-						dialogueTextLines [dln] = CleanTextLine(sex2[0]);
+						dialogueTextLines [dln] = CleanTextLine(partnerSexSplit[0]);
 					}else
 					{
-						dialogueTextLines [dln] = CleanTextLine(sex2[1]);
+						dialogueTextLines [dln] = CleanTextLine(partnerSexSplit[1]);
 					}
 				}
 				else
@@ -549,25 +549,25 @@ public class StoryController : MonoBehaviour
 				lineCharacters [dln] = "null";
 				lineMoods [dln] = "null";
 
-				string[] sex1 = split[0].Split ("/"[0]);
-				string[] sex2 = split[0].Split("@"[0]);
-				if(sex1.Length > 1)
+				string[] playerSexSplit = split[0].Split ("/"[0]);
+				string[] partnerSexSplit = split[0].Split("@"[0]);
+				if(playerSexSplit.Length > 1)
 				{
 					if(GameState.playerSex.Equals(GameState.sex.female))
 					{
-						dialogueTextLines [dln] = CleanTextLine(sex1[0]);
+						dialogueTextLines [dln] = CleanTextLine(playerSexSplit[0]);
 					}else
 					{
-						dialogueTextLines [dln] = CleanTextLine(sex1[1]);
+						dialogueTextLines [dln] = CleanTextLine(playerSexSplit[1]);
 					}
-				}else if(sex2.Length > 1)
+				}else if(partnerSexSplit.Length > 1)
 				{
 					if(GameState.partnerSex.Equals(GameState.sex.female))
 					{
-						dialogueTextLines [dln] = CleanTextLine(sex2[0]);
+						dialogueTextLines [dln] = CleanTextLine(partnerSexSplit[0]);
 					}else
 					{
-						dialogueTextLines [dln] = CleanTextLine(sex2[1]);
+						dialogueTextLines [dln] = CleanTextLine(partnerSexSplit[1]);
 					}
 				}
 				else
