@@ -1,4 +1,4 @@
-// The Menu scene's jobs: new game, load game, credits, exit and the end screen.
+// The Menu scene: new game, load game, credits, exit and the end screen.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// The Main2 scene's jobs: a node played line by line, choices and flow, effects, sounds, the options panel.
+// The Main2 scene: a node played line by line, choices and flow, effects, sounds, the options panel.
 using System.IO;
 using System.Linq;
 using UnityEngine;
