@@ -7,9 +7,9 @@ namespace SimpleJSON
 {
     public static class JSON
     {
-        public static JSONNode Parse(string aJSON)
+        public static JSONNode Parse(string json)
         {
-            return new JSONNode(JsonNode.Parse(aJSON));
+            return new JSONNode(JsonNode.Parse(json));
         }
     }
 
@@ -22,19 +22,19 @@ namespace SimpleJSON
             this.node = node;
         }
 
-        public JSONNode this[string aKey]
+        public JSONNode this[string key]
         {
-            get { return new JSONNode(node is JsonObject obj && obj.TryGetPropertyValue(aKey, out JsonNode value) ? value : null); }
+            get { return new JSONNode(node is JsonObject obj && obj.TryGetPropertyValue(key, out JsonNode value) ? value : null); }
         }
 
-        public JSONNode this[int aIndex]
+        public JSONNode this[int index]
         {
-            get { return new JSONNode(node is JsonArray array && aIndex >= 0 && aIndex < array.Count ? array[aIndex] : null); }
+            get { return new JSONNode(node is JsonArray array && index >= 0 && index < array.Count ? array[index] : null); }
         }
 
-        public static implicit operator string(JSONNode d)
+        public static implicit operator string(JSONNode jsonNode)
         {
-            return d == null ? null : d.ToString();
+            return jsonNode == null ? null : jsonNode.ToString();
         }
 
         public override string ToString()
